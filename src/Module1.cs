@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace Conformulator
@@ -236,8 +237,7 @@ namespace Conformulator
 					w.Write(value);
 				}
 				w.Write(new byte[16]);
-				hair.AddRange(statTargets);
-				foreach ( float value in hair )
+				foreach ( float value in hair.Concat(statTargets) )
 				{
 					w.Write(value);
 				}

@@ -100,7 +100,7 @@ namespace Conformulator
 			// 
 			// openFileHead
 			// 
-			this.openFileHead.FileOk += new System.ComponentModel.CancelEventHandler(this.openFileDialog1_FileOk);
+			this.openFileHead.FileOk += new System.ComponentModel.CancelEventHandler(this.openFileHead_FileOk);
 			// 
 			// OpenHead
 			// 
@@ -110,7 +110,7 @@ namespace Conformulator
 			this.OpenHead.TabIndex = 2;
 			this.OpenHead.Text = "Select";
 			this.OpenHead.UseVisualStyleBackColor = true;
-			this.OpenHead.Click += new System.EventHandler(this.button1_Click);
+			this.OpenHead.Click += new System.EventHandler(this.OpenHead_Click);
 			// 
 			// OpenHair
 			// 
@@ -120,7 +120,7 @@ namespace Conformulator
 			this.OpenHair.TabIndex = 3;
 			this.OpenHair.Text = "Select";
 			this.OpenHair.UseVisualStyleBackColor = true;
-			this.OpenHair.Click += new System.EventHandler(this.button2_Click);
+			this.OpenHair.Click += new System.EventHandler(this.OpenHair_Click);
 			// 
 			// CancelButton
 			// 
@@ -131,7 +131,7 @@ namespace Conformulator
 			this.CancelButton.TabIndex = 5;
 			this.CancelButton.Text = "Cancel";
 			this.CancelButton.UseVisualStyleBackColor = true;
-			this.CancelButton.Click += new System.EventHandler(this.button4_Click);
+			this.CancelButton.Click += new System.EventHandler(this.CancelButton_Click);
 			// 
 			// GoButton
 			// 
@@ -177,7 +177,7 @@ namespace Conformulator
 			this.QualityPoint.TabStop = true;
 			this.QualityPoint.Text = "Nearest Point";
 			this.QualityPoint.UseVisualStyleBackColor = true;
-			this.QualityPoint.CheckedChanged += new System.EventHandler(this.radioButton1_CheckedChanged);
+			this.QualityPoint.CheckedChanged += new System.EventHandler(this.QualityPoint_CheckedChanged);
 			// 
 			// QualityLine
 			// 
@@ -189,7 +189,7 @@ namespace Conformulator
 			this.QualityLine.TabIndex = 10;
 			this.QualityLine.Text = "Nearest Line";
 			this.QualityLine.UseVisualStyleBackColor = true;
-			this.QualityLine.CheckedChanged += new System.EventHandler(this.radioButton2_CheckedChanged);
+			this.QualityLine.CheckedChanged += new System.EventHandler(this.QualityLine_CheckedChanged);
 			// 
 			// QualityFace
 			// 
@@ -201,7 +201,7 @@ namespace Conformulator
 			this.QualityFace.TabIndex = 11;
 			this.QualityFace.Text = "Nearest Face";
 			this.QualityFace.UseVisualStyleBackColor = true;
-			this.QualityFace.CheckedChanged += new System.EventHandler(this.radioButton3_CheckedChanged);
+			this.QualityFace.CheckedChanged += new System.EventHandler(this.QualityFace_CheckedChanged);
 			// 
 			// groupBox3
 			// 
@@ -218,7 +218,7 @@ namespace Conformulator
 			// 
 			// openFileHair
 			// 
-			this.openFileHair.FileOk += new System.ComponentModel.CancelEventHandler(this.openFileDialog2_FileOk);
+			this.openFileHair.FileOk += new System.ComponentModel.CancelEventHandler(this.openFileHair_FileOk);
 			// 
 			// Form1
 			// 
@@ -251,7 +251,7 @@ namespace Conformulator
 	
 		}
 
-		private void button4_Click(object sender, System.EventArgs e)
+		private void CancelButton_Click(object sender, System.EventArgs e)
 		{
 			Close();
 		}
@@ -261,7 +261,7 @@ namespace Conformulator
 		
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void OpenHead_Click(object sender, System.EventArgs e)
 		{
 			openFileHead.Title = "Head file to conform to";
 			openFileHead.InitialDirectory = @"c:\";
@@ -274,17 +274,17 @@ namespace Conformulator
 			openFileHead.ShowDialog();
 		}
 
-		private void radioButton1_CheckedChanged(object sender, System.EventArgs e)
+		private void QualityPoint_CheckedChanged(object sender, System.EventArgs e)
 		{
 		
 		}
 
-		private void radioButton3_CheckedChanged(object sender, System.EventArgs e)
+		private void QualityFace_CheckedChanged(object sender, System.EventArgs e)
 		{
 		
 		}
 
-		private void radioButton2_CheckedChanged(object sender, System.EventArgs e)
+		private void QualityLine_CheckedChanged(object sender, System.EventArgs e)
 		{
 		
 		}
@@ -294,7 +294,7 @@ namespace Conformulator
 		
 		}
 
-		private void button2_Click(object sender, System.EventArgs e)
+		private void OpenHair_Click(object sender, System.EventArgs e)
 		{
 			openFileHair.Title = "Hair file to conformulate";
 			openFileHair.InitialDirectory = @"c:\";
@@ -305,14 +305,14 @@ namespace Conformulator
 			openFileHair.ShowDialog();
 		}
 
-		private void openFileDialog1_FileOk(object sender, System.ComponentModel.CancelEventArgs e)
+		private void openFileHead_FileOk(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			// FileOk fires only when the user confirms a file, so cancelling the picker keeps the
 			// previous path.
 			HeadPath.Text = openFileHead.FileName;
 		}
 
-		private void openFileDialog2_FileOk(object sender, System.ComponentModel.CancelEventArgs e)
+		private void openFileHair_FileOk(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			HairPath.Text = openFileHair.FileName;
 		}

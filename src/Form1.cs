@@ -330,19 +330,18 @@ namespace Conformulator
 			{
 				// Module1.Conformulate gets the head path first and the hair path second. A return
 				// of 0 means success, and only then does the dialog close.
-				int step = Module1.Conformulate(HeadPath.Text, HairPath.Text);
+				int result = Module1.Conformulate(HeadPath.Text, HairPath.Text);
 
 				// Any non-zero result leaves the dialog open, so the user can retry with the same
 				// paths.
-				if ( step == 0 )
+				if ( result == 0 )
 				{
 					Close();
 				}
 			}
 			else
 			{
-				DialogResult button;
-				button = MessageBox.Show(this, "Please enter the paths for the files.", "Path Error",MessageBoxButtons.OKCancel,MessageBoxIcon.Hand);
+				DialogResult button = MessageBox.Show(this, "Please enter the paths for the files.", "Path Error",MessageBoxButtons.OKCancel,MessageBoxIcon.Hand);
 
 				// On the warning, OK returns to the dialog and Cancel closes it.
 				if ( button == DialogResult.Cancel)
